@@ -172,7 +172,7 @@ namespace carrera
                 cars = "new";
                 Main();
             }
-            else if(opt == "4")
+            else if(opt == "exit")
             {
                 Main();
             }
