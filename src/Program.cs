@@ -164,8 +164,11 @@ namespace carrera
                     Main();
                 }
                 // The shop car costs 5000 while play starts at 1000, so it can only be bought
-                // after winnings.
-                points -= 5000;
+                // after winnings; once bought it is not charged again.
+                if (cars != "new")
+                {
+                    points -= 5000;
+                }
                 Console.Clear();
                 // Switching to "new" is permanent for the session; empieza reads this flag every
                 // race.
@@ -469,9 +472,9 @@ namespace carrera
             // Counted once per finished race, before the winner is decided; the shop percentages
             // divide by this.
             total++;
-            // The first car checked takes the win when both cross in the same frame, so car 1 wins
-            // ties of that kind.
-            if (carone.Split('\n')[1].Length >= 205)
+            // When both cross in the same frame neither of the first two branches matches, and the
+            // race is a tie: the stake stays and neither car is credited.
+            if (carone.Split('\n')[1].Length >= 205 && cartwo.Split('\n')[1].Length < 205)
             {
                 // green counts wins of car 1 because car 1 is always drawn in green and car 2 in
                 // red, whichever car the player backed.
@@ -493,7 +496,7 @@ namespace carrera
                 }
                     
             }
-            else if (cartwo.Split('\n')[1].Length >= 205)
+            else if (cartwo.Split('\n')[1].Length >= 205 && carone.Split('\n')[1].Length < 205)
             {
                 red++;
                 if (coche == 2)

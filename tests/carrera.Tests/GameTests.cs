@@ -57,18 +57,37 @@ namespace carrera.Tests
             string output = Play("2", "300", "");
 
             Assert.Equal(1, Program.total);
-            Assert.Equal(1, Program.green + Program.red);
-            if (Program.red == 1)
-            {
-                Assert.Equal(1300, Program.points);
-                Assert.Contains("Has ganado. (+300 puntos)", output);
-            }
-            else
-            {
-                Assert.Equal(700, Program.points);
-                Assert.Contains("Has perdido. (-300 puntos)", output);
-            }
+            Assert.True(Program.green + Program.red <= 1);
+            Assert.Equal(1000 + 300 * (Program.red - Program.green), Program.points);
+            Assert.Contains(Program.red == 1 ? "Has ganado. (+300 puntos)"
+                : Program.green == 1 ? "Has perdido. (-300 puntos)" : "Empate.", output);
             Assert.Equal(2, Count(output, Menu));
+        }
+
+        /// <summary>Every step is the longest one, so two default cars always finish together.</summary>
+        class LongestStep : Random
+        {
+            public override int Next(int minValue, int maxValue) => maxValue - 1;
+        }
+
+        [Fact]
+        public void BothCarsFinishingTogetherIsATie()
+        {
+            var rnd = typeof(Program).GetField("rnd", BindingFlags.NonPublic | BindingFlags.Static);
+            var random = rnd.GetValue(null);
+            rnd.SetValue(null, new LongestStep());
+            try
+            {
+                string output = Play("2", "300", "");
+
+                Assert.Contains("Empate.", output);
+                Assert.Equal(1000, Program.points);
+                Assert.Equal((1, 0, 0), (Program.total, Program.green, Program.red));
+            }
+            finally
+            {
+                rnd.SetValue(null, random);
+            }
         }
 
         [Theory]
@@ -133,7 +152,7 @@ namespace carrera.Tests
             string output = Play("3", "2", "2", "10", "");
 
             Assert.Equal("new", Program.cars);
-            Assert.Equal(Program.red == 1 ? 110 : 90, Program.points);
+            Assert.Equal(100 + 10 * (Program.red - Program.green), Program.points);
             Assert.Contains(@"<>  2  |", output);
             Assert.DoesNotContain(@"||  2  |", output);
             Assert.Contains(@"||  1  |", output);
