@@ -243,8 +243,7 @@ namespace carrera
             // current balance.
             Console.Title = String.Format("Tienes {0} puntos de 10000 para ganar.", points);
             Console.WriteLine("Por que coche apuestas (1) o (2), (3) para la tienda.");
-            String option = "";
-            option = Console.ReadLine();
+            String option = Console.ReadLine();
             // The shop returns by calling Main itself, so this branch needs no return of its own.
             if (option == "3")
             {
