@@ -77,18 +77,18 @@ namespace carrera
         /// </summary>
         public static String move(string car)
         {
-            int multy = 0;
+            int bonus = 0;
            // This bumper line appears only in the shop car sprites, so its presence is how a
            // sprite is recognised as the faster car; editing that art line changes the speed of
            // the car.
            if(car.Contains(@"=\_/ __ \_\_______|_/ __ \__D"))
             {
-                multy = 1;
+                bonus = 1;
             }
             string newcar = "";
             // Random.Next excludes its upper bound, so a normal car moves 1 to 4 columns (average
             // 2.5) and the shop car 1 to 5 (average 3), which is the advertised +20% speed.
-            int mov = rnd.Next(1, 5+multy);
+            int mov = rnd.Next(1, 5+bonus);
             // Splitting on '\n' alone leaves any '\r' inside the lines; padding is added at the
             // start of each line, so a '\r' at the end of a line does not affect the offset.
             foreach (string line in car.Split('\n'))
